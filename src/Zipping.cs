@@ -21,11 +21,12 @@ namespace pelvaNor {
 				var currentTime = DateTime.Now.ToString(@"dd.MM.yyyy-HH.mm.ss");
 				
 				try {
-					// If the folder is missing or the file exists, the error is shown but the
-					// completion message below still prints.
+					// If the folder is missing or the file exists, the error is shown and nothing
+					// more is done.
 					ZipFile.CreateFromDirectory(tempFolder, output + zipName + currentTime + ".zip");
 				} catch (Exception ex) {
 					_textboxControl.AppendTextbox(ex.Message + Environment.NewLine);
+					return;
 				}
 				
 				_textboxControl.AppendTextbox(Application.Current.Resources["CollectDataComplete"] + " " + output + zipName + currentTime + ".zip" + Environment.NewLine);
