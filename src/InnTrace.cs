@@ -70,7 +70,7 @@ namespace pelvaNor {
                         _textboxControl.AppendTextbox(ipWebsite);
                 }
 				catch (Exception ex) {
-					_textboxControl.AppendTextbox(ex.Message.Replace(": 'cpp.ipcheck.example'", ""));
+					_textboxControl.AppendTextbox(ex.Message.Replace(": 'ipcheck.example'", ""));
 				}
                 wc.Dispose();
                 return ipAddress;
@@ -98,9 +98,9 @@ namespace pelvaNor {
                 proc.OutputDataReceived += ProcTraceData;
                 proc.ErrorDataReceived += ProcTraceData;
                 proc.Start();
-                // Only standard output is read asynchronously; the error handler is attached but
-                // error reading is never started.
+                // Both output and error lines are read asynchronously.
                 proc.BeginOutputReadLine();
+                proc.BeginErrorReadLine();
 
                 // Blocks the calling thread until tracert finishes, and each output line is
                 // appended as it arrives.

@@ -404,9 +404,6 @@ namespace pelvaNor
             ToggleSwitch.IsEnabled = false;
             var game = GameButtonText();
             var server = ServerAddrBox.Text;
-            // The first value of the selected server's inner dictionary is used as the trace
-            // target. An unknown server name throws here, before the try blocks.
-            var serverIp = ServerListArray[server].ElementAt(0).Value;
             //------------------Div
             try
             {
@@ -418,7 +415,9 @@ namespace pelvaNor
             }
             try
             {
-                await Task.Run(() => { InnTrace.Traceroute(serverIp, game, server); });
+                // The first value of the selected server's inner dictionary is used as the trace
+                // target. An unknown server name throws here and is shown like any other error.
+                await Task.Run(() => { InnTrace.Traceroute(ServerListArray[server].ElementAt(0).Value, game, server); });
             }
             catch (Exception z)
             {
@@ -624,7 +623,18 @@ namespace pelvaNor
                 TraceActive = true;
                 var game = GameButtonText();
                 var server = ServerAddrBox.Text;
-                var serverIp = ServerListArray[server].ElementAt(0).Value;
+                string serverIp;
+                try
+                {
+                    // An unknown server name is shown before any button or combo box is disabled.
+                    serverIp = ServerListArray[server].ElementAt(0).Value;
+                }
+                catch (Exception z)
+                {
+                    TraceActive = false;
+                    MessageBox.Show(z.Message);
+                    return;
+                }
                 MtrGame = game;
                 MtrServer = server;
                 CircleProgressBar.Visibility = Visibility.Visible;

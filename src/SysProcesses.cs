@@ -80,8 +80,8 @@ namespace pelvaNor
             // The download runs synchronously and a network failure throws WebException, which the
             // caller catches.
             var dataString = client.DownloadString("https://updates.example/supforgame/procs.txt");
-            // Splitting on '\n' alone leaves a trailing '\r' on CRLF files, and such an entry will
-            // then never equal a process name.
+            // Splitting on '\n' alone leaves a trailing '\r' on CRLF files, so entries are trimmed
+            // when they are compared.
             procDownloadList.AddRange(dataString.Split('\n'));
 
             // Dispose is skipped if DownloadString throws.
@@ -157,9 +157,9 @@ namespace pelvaNor
                     // twice in the file is reported and counted twice.
                     foreach (var symbol in procDownloadList)
                     {
-                        // The comparison ignores case but not surrounding whitespace, so "Foo.exe"
-                        // matches "foo.exe" while "foo.exe " does not.
-                        if (process.Key.ToLower() != symbol.ToLower()) continue;
+                        // The comparison ignores case and surrounding whitespace, so "Foo.exe"
+                        // matches "foo.exe\r".
+                        if (process.Key.ToLower() != symbol.Trim().ToLower()) continue;
                         countOfConflicts++;
 
                         _textboxControl.AppendTextbox(process.Key);
