@@ -37,12 +37,6 @@ namespace pelvaNor
             {
                 while (!token.IsCancellationRequested)
                 {
-                    // The row of a hop above the shortened route is already gone.
-                    if (ttl > control.MaxHop)
-                    {
-                        break;
-                    }
-
                     Sent++;
                     // A TtlExpired reply carries no RoundtripTime, so every send is timed here.
                     var stopwatch = Stopwatch.StartNew();
@@ -76,6 +70,13 @@ namespace pelvaNor
 
                     Loss = Math.Round((Sent - Recv) * 100.0 / Sent, 1);
                     token.WaitHandle.WaitOne(Math.Max(0, 1000 - (int)stopwatch.ElapsedMilliseconds));
+
+                    // The row of a hop above the shortened route is already gone. MaxHop is
+                    // checked after the wait, since it is counted up while the tasks start.
+                    if (ttl > control.MaxHop)
+                    {
+                        break;
+                    }
                 }
             }
 
