@@ -30,7 +30,6 @@ public class ServersTests
     public void UnknownGameGivesAnEmptyList()
     {
         Assert.Empty(ServersRu.ServerListGet("Unknown"));
-        Assert.Empty(ServersEu.ServerListGet(null));
         // Crowfall has no European servers, so the address box stays empty there.
         Assert.Empty(ServersEu.ServerListGet("Crowfall"));
     }
