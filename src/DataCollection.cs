@@ -27,15 +27,14 @@ namespace pelvaNor
             };
 
             // Each address is traced once, under the first server that uses it.
-            var tracedAddresses = new List<string>();
+            var tracedAddresses = new HashSet<string>();
             foreach (var server in serverList)
             {
                 var serverIp = server.Value.ElementAt(0).Value;
-                if (tracedAddresses.Contains(serverIp))
+                if (!tracedAddresses.Add(serverIp))
                 {
                     continue;
                 }
-                tracedAddresses.Add(serverIp);
                 steps.Add(() => InnTrace.Traceroute(serverIp, game, server.Key));
             }
 
