@@ -37,7 +37,7 @@ namespace pelvaNor {
 				innInfo.Clear();
 			}
 
-			innInfo.AddRange(responseBody.Split('\n').Where(el => el != "" && !el.Contains("document")));
+			innInfo.AddRange(responseBody.Split('\r', '\n').Where(el => el != "" && !el.Contains("document")));
 			response.Dispose();
 			client.Dispose();
 			
@@ -51,8 +51,9 @@ namespace pelvaNor {
         private static string InnTraceTest() {
                 var request = (HttpWebRequest)WebRequest.Create("http://trace." + MainWindow.ActiveLanguage + ".example/img/logo.png");
                 var response = (HttpWebResponse)request.GetResponse();
+                var status = response.StatusDescription;
                 response.Close();
-                return response.StatusDescription;
+                return status;
         }
 
         /// <summary>
