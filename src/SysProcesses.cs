@@ -75,17 +75,17 @@ namespace pelvaNor
         /// </summary>
         private static List<string> Connection()
         {
-            var client = new WebClient();
             var procDownloadList = new List<string>();
-            // The download runs synchronously and a network failure throws WebException, which the
-            // caller catches.
-            var dataString = client.DownloadString("https://updates.example/supforgame/procs.txt");
-            // Splitting on '\n' alone leaves a trailing '\r' on CRLF files, so entries are trimmed
-            // when they are compared.
-            procDownloadList.AddRange(dataString.Split('\n'));
+            using (var client = new WebClient())
+            {
+                // The download runs synchronously and a network failure throws WebException, which the
+                // caller catches.
+                var dataString = client.DownloadString("https://updates.example/supforgame/procs.txt");
+                // Splitting on '\n' alone leaves a trailing '\r' on CRLF files, so entries are trimmed
+                // when they are compared.
+                procDownloadList.AddRange(dataString.Split('\n'));
+            }
 
-            // Dispose is skipped if DownloadString throws.
-            client.Dispose();
             return procDownloadList;
         }
 
@@ -97,12 +97,11 @@ namespace pelvaNor
             // Everything is written straight to the window's textbox, so this method has to run
             // where that control can be used.
             _textboxControl.AppendTextbox(Application.Current.Resources["ProcessList"] + System.Environment.NewLine);
-            // Max below throws on an empty sequence, so an empty process list ends the method with
-            // an exception.
+            // An empty process list, e.g. after a WMI failure, gives no rows and a zero width.
             var procList = ProcessList();
             
             //Получаем максимально длинное имя процесса
-            var maxProcName = procList.Max(pair => pair.Key.Length);
+            var maxProcName = procList.Count == 0 ? 0 : procList.Max(pair => pair.Key.Length);
             
             //забиваем пробелами символы, соответствующие разности длины наиболее длинного имени процесса (maxProcName)
             //и имени текущего процесса. В результате надпись с максимальной длиной остается без изменений, а остальные в 
