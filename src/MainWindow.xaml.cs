@@ -670,12 +670,12 @@ namespace pelvaNor
 
                         if (reply?.Status == IPStatus.Success)
                         {
-                            pingSender.Dispose();
                             break;
                         }
                     }
                     catch (Exception z)
                     {
+                        pingSender.Dispose();
                         // Restores the same UI state as the stop branch, including the second
                         // toggle call, so buttons and combo boxes come back enabled.
                         TraceActive = false;
@@ -688,6 +688,7 @@ namespace pelvaNor
                         return;
                     }
                 }
+                pingSender.Dispose();
 
                 //Добавляем Таск на каждый ТТЛ
                 foreach (var z in HopData)
@@ -789,14 +790,16 @@ namespace pelvaNor
                 }
 
                 //Если последний хоп - целевой, пропускаем цикл
-                if (GridTraceData[GridTraceData.Count - 1].Host == GridTraceData[GridTraceData.Count - 2].Host)
+                // The rows are read on the UI thread, which removes them, and a route of one hop
+                // has no hop before the last.
+                if (Dispatcher.Invoke(() => GridTraceData.Count > 1 && GridTraceData[GridTraceData.Count - 1].Host == GridTraceData[GridTraceData.Count - 2].Host))
                 {
                     continue;
                 }
                 //Берем все хосты кроме Солнца (ResponseError) и без имени хоста
-                foreach (var z in GridTraceData.Where(z =>
+                foreach (var z in Dispatcher.Invoke(() => GridTraceData.Where(z =>
                     z.Host != "No response from host" &&
-                    !string.IsNullOrEmpty(z.Host) && string.IsNullOrEmpty(z.Name)))
+                    !string.IsNullOrEmpty(z.Host) && string.IsNullOrEmpty(z.Name)).ToList()))
                 {
                     //И пробуем разрешить их в DNS
                     try
