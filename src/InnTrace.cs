@@ -66,9 +66,8 @@ namespace pelvaNor {
                 var wc = new WebClient();
                 string ipAddress = "";
                 try {
-	                    string ipWebsite = wc.DownloadString("https://ipcheck.example/supforgame/ipaddress.php");
-                        ipAddress = ipWebsite;
-                        _textboxControl.AppendTextbox(ipWebsite);
+	                    ipAddress = wc.DownloadString("https://ipcheck.example/supforgame/ipaddress.php");
+                        _textboxControl.AppendTextbox(ipAddress);
                 }
 				catch (Exception ex) {
 					_textboxControl.AppendTextbox(ex.Message.Replace(": 'ipcheck.example'", ""));

@@ -24,7 +24,6 @@ namespace pelvaNor
     [SuppressMessage("ReSharper", "RedundantDelegateCreation")]
     [SuppressMessage("ReSharper", "EmptyGeneralCatchClause")]
     [SuppressMessage("ReSharper", "CompareOfFloatsByEqualityOperator")]
-    [SuppressMessage("ReSharper", "EmptyGeneralCatchClause")]
     [SuppressMessage("ReSharper", "UnusedVariable")]
     [SuppressMessage("ReSharper", "AccessToDisposedClosure")]
     public partial class MainWindow
@@ -498,7 +497,7 @@ namespace pelvaNor
                     //------------------Div
                     try
                     {
-                        await Task.Run((Action)ScInpout.SearchServices);
+                        await Task.Run(ScInpout.SearchServices);
                     }
                     catch (Exception z)
                     {
@@ -555,7 +554,7 @@ namespace pelvaNor
                 default:
                     try
                     {
-                        await Task.Run((Action)ForgameCache.ForgameKill);
+                        await Task.Run(ForgameCache.ForgameKill);
                     }
                     catch (Exception z)
                     {
@@ -656,7 +655,7 @@ namespace pelvaNor
 
                 // Probes hops 1 to 30. The loop stops early once the destination itself answers
                 // with Success.
-                for (var ttlModel = 1; ttlModel < 31; ttlModel++)
+                for (var ttl = 1; ttl < 31; ttl++)
                 {
                     try
                     {
@@ -664,7 +663,7 @@ namespace pelvaNor
                         var ipAddress = reply?.Address != null && reply.Address?.ToString() != "0.0.0.0" ? reply.Address.ToString() : "noresponse";
                         // Keys are TTL values, unique within one run. HopData is cleared above
                         // because Dictionary.Add throws on a duplicate key from an earlier run.
-                        HopData.Add(ttlModel, ipAddress);
+                        HopData.Add(ttl, ipAddress);
 
                         options.Ttl++;
 
@@ -804,9 +803,8 @@ namespace pelvaNor
                     //И пробуем разрешить их в DNS
                     try
                     {
-                        var test = z;
-                        var hostip = await Dns.GetHostEntryAsync(z.Host);
-                        test.Name = hostip.HostName;
+                        var hostEntry = await Dns.GetHostEntryAsync(z.Host);
+                        z.Name = hostEntry.HostName;
                     }
                     catch
                     {
