@@ -154,11 +154,11 @@ namespace pelvaNor
                 {
                     // Each process is compared against every downloaded line, so one name listed
                     // twice in the file is reported and counted twice.
-                    foreach (var symbol in procDownloadList)
+                    foreach (var listedProcess in procDownloadList)
                     {
                         // The comparison ignores case and surrounding whitespace, so "Foo.exe"
                         // matches "foo.exe\r".
-                        if (process.Key.ToLower() != symbol.Trim().ToLower()) continue;
+                        if (process.Key.ToLower() != listedProcess.Trim().ToLower()) continue;
                         countOfConflicts++;
 
                         _textboxControl.AppendTextbox(process.Key);
